@@ -92,7 +92,7 @@ public static class Game
 				break;
 			case "click":
 				WithObject(arg, Host.Click);
-				Frames(1);
+				FramesForInput();
 				break;
 			case "drag":
 				string[] parts = arg.Split(' ');

@@ -59,10 +59,10 @@ public class buttonScroll : MonoBehaviour {
 
 	public void endDragging(){
 		if(enableDragging){
-			// vectorClamps[1] still holds the previous release point when measured, so the swipe
-			// test compares the new press with the last release.
+			// The release point is stored first, so the swipe test measures this press against
+			// this release.
+			vectorClamps[1] = beginPos;
 			if(Vector2.Distance(vectorClamps[0],vectorClamps[1]) >= 0.05f){
-				vectorClamps[1] = beginPos;
 				if(vectorClamps[1].x > vectorClamps[0].x){
 					index = index - 1 > 0 ? index - 1 : 0;
 				}

@@ -54,6 +54,7 @@ namespace UnityEngine
 		static string[] sceneNames = new string[0];
 		static Action<int> sceneBuilder;
 		static int? pendingScene;
+		static int pendingFrame;
 		static float fixedTime;
 		static bool quitRequested;
 
@@ -131,11 +132,13 @@ namespace UnityEngine
 			return index;
 		}
 
-		internal static void RequestLoad(int index)
+		/// <summary>A load happens at the end of the frame, an asynchronous one at the end of the next.</summary>
+		internal static void RequestLoad(int index, bool async = false)
 		{
 			if (index >= 0 && index < sceneNames.Length)
 			{
 				pendingScene = index;
+				pendingFrame = Time.frameCount + (async ? 1 : 0);
 			}
 			else if (index >= 0)
 			{
@@ -386,7 +389,7 @@ namespace UnityEngine
 				{
 					c.destroyed = true;
 					objects.Remove(c);
-					foreach (Component comp in c.components)
+					foreach (Component comp in c.components.ToList())
 					{
 						DestroyNow(comp);
 					}
@@ -499,13 +502,6 @@ namespace UnityEngine
 			Time.unscaledTime += Time.unscaledDeltaTime;
 			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Input.NextFrame();
-			if (inputFrames.Count > 0)
-			{
-				Action input = inputFrames[0];
-				inputFrames.RemoveAt(0);
-				input();
-			}
 			RunStarts();
 			float frameDelta = Time.deltaTime;
 			Time.deltaTime = Time.fixedDeltaTime;
@@ -518,6 +514,13 @@ namespace UnityEngine
 				ResumeRoutines(true);
 			}
 			Time.deltaTime = frameDelta;
+			Input.NextFrame();
+			if (inputFrames.Count > 0)
+			{
+				Action input = inputFrames[0];
+				inputFrames.RemoveAt(0);
+				input();
+			}
 			RunStarts();
 			CallAll("Update");
 			RunInvokes();
@@ -539,7 +542,7 @@ namespace UnityEngine
 				}
 				HasQuit = true;
 			}
-			else if (pendingScene.HasValue)
+			else if (pendingScene.HasValue && pendingFrame <= Time.frameCount)
 			{
 				int index = pendingScene.Value;
 				pendingScene = null;
@@ -563,7 +566,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Pointer down, up and click on an active object: its pointer handlers and its Button.</summary>
-		public static void Click(GameObject target)
+		public static void Click(GameObject target) => QueueInput(() =>
 		{
 			Vector2 at = ScreenPoint(target);
 			Input.mousePosition = at;
@@ -571,7 +574,7 @@ namespace UnityEngine
 			Handlers<IPointerDownHandler>(target, h => h.OnPointerDown(e));
 			Handlers<IPointerUpHandler>(target, h => h.OnPointerUp(e));
 			Handlers<IPointerClickHandler>(target, h => h.OnPointerClick(e));
-		}
+		});
 
 		/// <summary>Pointer down at one screen point, a drag over several frames to the other, then up.</summary>
 		public static void Drag(GameObject target, Vector2 from, Vector2 to)

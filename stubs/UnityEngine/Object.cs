@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
+		public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && destroyed);
 
 		public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 

@@ -18,13 +18,13 @@ namespace UnityEngine.SceneManagement
 
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
 		{
-			LoadScene(sceneBuildIndex);
+			Host.RequestLoad(sceneBuildIndex, true);
 			return new AsyncOperation();
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
-			LoadScene(sceneName);
+			Host.RequestLoad(Host.SceneIndex(sceneName), true);
 			return new AsyncOperation();
 		}
 	}
