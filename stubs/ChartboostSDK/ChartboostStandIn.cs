@@ -27,7 +27,7 @@ namespace ChartboostSDK
 		static readonly HashSet<CBLocation> interstitials = new HashSet<CBLocation>();
 		static readonly HashSet<CBLocation> videos = new HashSet<CBLocation>();
 
-		/// <summary>Test settings: no ad fills; the viewer closes a rewarded video before its end.</summary>
+		/// <summary>Test settings: no ad fills (none cached is had); the viewer closes a rewarded video before its end.</summary>
 		public static bool FailLoads, ViewerSkips;
 
 		public static event Action<CBLocation> didDismissRewardedVideo;
@@ -44,7 +44,7 @@ namespace ChartboostSDK
 			didFailToLoadRewardedVideo = null;
 		}
 
-		public static bool hasInterstitial(CBLocation location) => interstitials.Contains(location);
+		public static bool hasInterstitial(CBLocation location) => !FailLoads && interstitials.Contains(location);
 
 		public static void cacheInterstitial(CBLocation location)
 		{
@@ -62,7 +62,7 @@ namespace ChartboostSDK
 			}
 		}
 
-		public static bool hasRewardedVideo(CBLocation location) => videos.Contains(location);
+		public static bool hasRewardedVideo(CBLocation location) => !FailLoads && videos.Contains(location);
 
 		public static void cacheRewardedVideo(CBLocation location)
 		{
