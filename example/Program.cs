@@ -13,8 +13,9 @@ using UnityEngine.UI;
 
 public static class Game
 {
-	/// <summary>Starts the app with its save folder, as a fresh launch of the app on the device.</summary>
-	public static void Start(string savePath, TextWriter output = null)
+	/// <summary>Starts the app with its save folder, as a fresh launch of the app on the device; a test
+	/// may change the device's or the services' settings before the first frame.</summary>
+	public static void Start(string savePath, TextWriter output = null, Action configure = null)
 	{
 		Host.Out = output ?? Console.Out;
 		Host.Start(Scenes.BuildOrder, Scenes.Build);
@@ -33,6 +34,7 @@ public static class Game
 		FacebookGraph.Players.Add(new FacebookPlayer { Id = "1001", Name = "You", Score = 3 });
 		FacebookGraph.Players.Add(new FacebookPlayer { Id = "1002", Name = "Ann", Score = 12 });
 		FacebookGraph.Players.Add(new FacebookPlayer { Id = "1003", Name = "Bob", Score = 7 });
+		configure?.Invoke();
 		Scenes.Persistent();
 		Host.LoadNow(0);
 		Host.Frame();

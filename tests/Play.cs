@@ -13,10 +13,15 @@ public sealed class Play : IDisposable
 {
 	public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	readonly StringWriter output = new StringWriter();
+	readonly Action configure;
 
-	public Play(params (string node, string value)[] save)
+	public Play(params (string node, string value)[] save) : this(null, save) { }
+
+	/// <summary>With the device's or services' settings changed before the first frame of each start.</summary>
+	public Play(Action configure, params (string node, string value)[] save)
 	{
-		Game.Start(Dir, output);
+		this.configure = configure;
+		Game.Start(Dir, output, configure);
 		if (save.Length > 0)
 		{
 			foreach ((string node, string value) in save)
@@ -31,7 +36,7 @@ public sealed class Play : IDisposable
 	public void Restart()
 	{
 		output.GetStringBuilder().Clear();
-		Game.Start(Dir, output);
+		Game.Start(Dir, output, configure);
 	}
 
 	public string Out => output.ToString();

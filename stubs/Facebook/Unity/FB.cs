@@ -29,19 +29,19 @@ namespace Facebook.Unity
 		public int Score;
 	}
 
-	/// <summary>The in-memory graph: the player, friends and scores. Tests may make the user cancel a
-	/// login or the pictures fail.</summary>
+	/// <summary>The in-memory graph: the player, friends and scores. Tests may make the SDK fail to
+	/// start, the user cancel a login or the pictures fail.</summary>
 	public static class FacebookGraph
 	{
 		public static string SelfId = "";
 		public static readonly List<FacebookPlayer> Players = new List<FacebookPlayer>();
-		public static bool CancelLogin, FailPictures;
+		public static bool InitFails, CancelLogin, FailPictures;
 
 		internal static void Reset()
 		{
 			Players.Clear();
 			SelfId = "";
-			CancelLogin = FailPictures = false;
+			InitFails = CancelLogin = FailPictures = false;
 			AccessToken.CurrentAccessToken = null;
 			FB.IsInitialized = false;
 		}
@@ -77,8 +77,8 @@ namespace Facebook.Unity
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
-			IsInitialized = true;
-			Host.Print("[facebook] initialized");
+			IsInitialized = !FacebookGraph.InitFails;
+			Host.Print("[facebook] " + (IsInitialized ? "initialized" : "could not start"));
 			Host.Post(() => onInitComplete?.Invoke());
 		}
 
