@@ -173,6 +173,7 @@ public class gbIconClass : MonoBehaviour, IPointerClickHandler {
 					setAlpha.a = 1.0f;
 					selfImage.color = setAlpha;
 					selfImage.sprite = Sprite.Create (downloadedImage, new Rect (0.0f, 0.0f, 127, 127), new Vector2 (0.5f, 0.5f));
+					fadeOut ();
 				}
 				gbIcons.Add (downloadedImage);
 				fetchGBIcon = true;
