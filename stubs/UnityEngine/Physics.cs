@@ -6,20 +6,18 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Impulse }
 
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public float mass = 1f;
 		[System.NonSerialized] internal Vector3? moveTarget;
 
-		public Vector3 position => transform.position;
-
+		/// <summary>An impulse changes the velocity at once (the mass is 1); a force over one physics step.</summary>
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
-			velocity += mode == ForceMode.Impulse ? force / mass : mode == ForceMode.Force ? force * Time.fixedDeltaTime / mass : force;
+			velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
 
 		public void MovePosition(Vector3 position) => moveTarget = position;
 	}
@@ -27,7 +25,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool isTrigger;
-		public bool enabled = true;
 		public Vector3 center;
 
 		internal virtual Vector3 Min => Centre;
@@ -107,7 +104,7 @@ namespace UnityEngine
 		static IEnumerable<T> Live<T>() where T : Component =>
 			Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => !c.destroyed);
 
-		static IEnumerable<Collider> Colliders() => Live<Collider>().Where(c => c.enabled);
+		static IEnumerable<Collider> Colliders() => Live<Collider>();
 
 		/// <summary>The nearest collider along the ray, triggers included; a collider holding the origin is not hit.</summary>
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)

@@ -32,8 +32,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public TouchPhase phase;
-		public Vector2 position;
-		public int fingerId;
 	}
 
 	public static class Input
@@ -49,7 +47,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
 		/// <summary>Host side: this frame's touch and key changes.</summary>
-		public static void SetTouch(TouchPhase phase) => touchList.Add(new Touch { phase = phase, position = mousePosition });
+		public static void SetTouch(TouchPhase phase) => touchList.Add(new Touch { phase = phase });
 		public static void PressKey(KeyCode key) => down.Add(key);
 		public static void ReleaseKey(KeyCode key) => up.Add(key);
 
@@ -166,11 +164,7 @@ namespace UnityEngine
 		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : (Vector2)worldPoint;
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
+	public class Texture : Object { }
 
 	public enum TextureFormat { RGB24, ARGB32, RGBA32 }
 
@@ -179,9 +173,9 @@ namespace UnityEngine
 	{
 		byte[] data = new byte[0];
 
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
 
 		public bool LoadImage(byte[] bytes)
 		{
@@ -192,13 +186,11 @@ namespace UnityEngine
 		public byte[] EncodeToPNG() => (byte[])data.Clone();
 	}
 
+	/// <summary>Not rendered: takes its texture's name, so that a look can tell sprites apart.</summary>
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
+			new Sprite { name = texture?.name ?? "" };
 	}
 
 	public sealed class Material : Object
@@ -252,11 +244,9 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		public void Play() { }
 
-		public void Play() => isPlaying = true;
-
-		public void Stop() => isPlaying = false;
+		public void Stop() { }
 	}
 
 	public static class StaticBatchingUtility

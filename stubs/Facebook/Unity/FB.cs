@@ -18,7 +18,6 @@ namespace Facebook.Unity
 	{
 		public static AccessToken CurrentAccessToken { get; internal set; }
 
-		public string UserId { get; internal set; }
 		public IEnumerable<string> Permissions { get; internal set; }
 	}
 
@@ -47,10 +46,7 @@ namespace Facebook.Unity
 		}
 	}
 
-	public class ResultContainer
-	{
-		public string RawResult { get; set; }
-	}
+	public class ResultContainer { }
 
 	public interface IFacebookCallbackHandler { }
 
@@ -95,7 +91,7 @@ namespace Facebook.Unity
 			if (!result.Cancelled)
 			{
 				IEnumerable<string> granted = AccessToken.CurrentAccessToken?.Permissions ?? new string[0];
-				AccessToken.CurrentAccessToken = new AccessToken { UserId = FacebookGraph.SelfId, Permissions = granted.Union(permissions).ToList() };
+				AccessToken.CurrentAccessToken = new AccessToken { Permissions = granted.Union(permissions).ToList() };
 				result.AccessToken = AccessToken.CurrentAccessToken;
 				result.RawResult = JsonSerializer.Serialize(new Dictionary<string, object> { ["user_id"] = FacebookGraph.SelfId });
 			}
