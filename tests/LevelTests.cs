@@ -25,7 +25,10 @@ public class PlayLevelTests
 		Assert.Equal(0.5f, Camera.main.backgroundColor.g);
 		Assert.Equal("platform0", p.Get<cameraEffectsHandler>("GameController").platMat.mainTexture.name);
 		Assert.True(int.Parse(p.Get<UnityEngine.UI.Text>("fpsText").text) > 0);
-		p.Run("wait 1.5", "tap", "wait 2.5");
+		Vector2 uv = p.Get<MeshFilter>("planeObject1").mesh.uv[0];
+		p.Run("wait 1.5");
+		Assert.True((p.Get<MeshFilter>("planeObject1").mesh.uv[0] - uv).magnitude > 0.01f);
+		p.Run("tap", "wait 2.5");
 		Assert.True(player.position.x > 5.5f);
 		Assert.True(p.Get<gameOver>("GameController").isGameWon);
 	}
