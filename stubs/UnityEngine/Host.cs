@@ -50,7 +50,7 @@ namespace UnityEngine
 		static readonly List<Posted> posted = new List<Posted>();
 		static readonly List<Object> doomed = new List<Object>();
 		static readonly List<Action> inputFrames = new List<Action>();
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static string[] sceneNames = new string[0];
 		static Action<int> sceneBuilder;
 		static int? pendingScene;
@@ -246,14 +246,14 @@ namespace UnityEngine
 
 		static MethodInfo Method(Type type, string name, int args)
 		{
-			if (!methods.TryGetValue((type, name), out MethodInfo m))
+			if (!methods.TryGetValue((type, name, args), out MethodInfo m))
 			{
 				for (Type t = type; t != null && m == null; t = t.BaseType)
 				{
 					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
 				}
-				methods[(type, name)] = m;
+				methods[(type, name, args)] = m;
 			}
 			return m;
 		}
