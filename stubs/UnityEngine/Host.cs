@@ -13,10 +13,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public sealed class Coroutine
-	{
-		internal string startedByName;
-	}
+	public sealed class Coroutine { }
 
 	public static class Host
 	{

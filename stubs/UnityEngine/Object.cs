@@ -169,8 +169,9 @@ namespace UnityEngine
 
 		public void StopCoroutine(Coroutine routine) => Host.routines.RemoveAll(r => r.handle == routine);
 
-		// Only coroutines started by name can be stopped by name; none of the scripts start one that way.
-		public void StopCoroutine(string methodName) => Host.routines.RemoveAll(r => r.owner == this && r.handle.startedByName == methodName);
+		// Only coroutines started by name can be stopped by name, and none of the scripts start one that
+		// way, so this stops nothing, as in the engine.
+		public void StopCoroutine(string methodName) { }
 	}
 
 	public class Transform : Component, IEnumerable

@@ -104,15 +104,13 @@ namespace UnityEngine
 		static IEnumerable<T> Live<T>() where T : Component =>
 			Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => !c.destroyed);
 
-		static IEnumerable<Collider> Colliders() => Live<Collider>();
-
 		/// <summary>The nearest collider along the ray, triggers included; a collider holding the origin is not hit.</summary>
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
 		{
 			hit = default;
 			Vector3 d = direction.normalized;
 			float best = float.PositiveInfinity;
-			foreach (Collider c in Colliders())
+			foreach (Collider c in Live<Collider>())
 			{
 				float? t = c.Contains(origin) ? null : c.Ray(origin, d);
 				if (t.HasValue && t.Value <= maxDistance && t.Value < best)
@@ -161,7 +159,7 @@ namespace UnityEngine
 					rb.transform.position += rb.velocity * dt;
 				}
 			}
-			List<Collider> all = Colliders().ToList();
+			List<Collider> all = Live<Collider>().ToList();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 			{
