@@ -252,6 +252,7 @@ public class handlePurchases : MonoBehaviour, IStoreListener {
 		{
 			if (!purchaseInProgress)
 			{
+				purchaseInProgress = true;
 				levelToWrite = index;
 				controller.InitiatePurchase(controller.products.all[4]);
 			}

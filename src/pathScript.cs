@@ -57,6 +57,7 @@ public class pathScript : MonoBehaviour
 		if (sPIP.isCustomPos) {
 			StartCoroutine (executeCountown ());
 		} else {
+			sPIP.rotationY = 0.0f;
 			lookDirections = GameObject.Find ("wp1").GetComponent<waypointScript> ().currentDirection;
 			Invoke ("enableGame", 0.5f);
 		}

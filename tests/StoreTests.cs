@@ -89,6 +89,10 @@ public class StoreTests
 		Assert.Equal("0", p.Save("disableads"));
 		p.Run("click restorePurchasesButton");
 		Assert.Contains("[dialog] Found nothing to restore", p.Lines());
+		p.Run("load 1", "wait 4", "click cancelLifeButton", "click skipButton", "click skipButton", "wait 1");
+		lines = p.Lines();
+		Assert.Single(lines, l => l.StartsWith("[store] purchase tapdash.skip"));
+		Assert.Contains("[dialog] A purchase is in progress. Please try again later", lines);
 	}
 
 	[Fact]
@@ -145,6 +149,18 @@ public class ReviveTests
 		Assert.Equal(new Vector3(0, 0.77f, 4.14f), player.position);
 		p.Run("wait 1.5");
 		Assert.True(p.Get<gameOver>("GameController").isGameWon);
+	}
+
+	[Fact]
+	public void AReviveAtTheFirstWaypointAfterAWonLevelFacesAlongThePath()
+	{
+		using Play p = new Play();
+		p.Run("load 1", "wait 2.5", "tap", "wait 3");
+		Assert.True(p.Get<gameOver>("GameController").isGameWon);
+		p.Run("load 3", "wait 1.5", "tap", "wait 2", "click instantLifeButton", "wait 4");
+		Vector3 position = p.Get<Transform>("Player").position;
+		Assert.Equal(0.77f, position.y, 2);
+		Assert.True(position.z > -5.86f);
 	}
 
 	[Fact]
