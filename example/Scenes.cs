@@ -409,7 +409,7 @@ public static class Scenes
 		left.GetComponent<Button>().onClick.AddPersistentListener(() => scroll.buttonSlide(-1));
 		right.GetComponent<Button>().onClick.AddPersistentListener(() => scroll.buttonSlide(1));
 		Btn("themesButton", () => select.loadScene(103));
-		GameObject icon = Img("gbIcon").gameObject;
+		GameObject icon = Img("gbIcon").Also(i => i.color = new Color(1, 1, 1, 0)).gameObject;
 		icon.tag = "gbIcon";
 		Add<gbIconClass>(icon, g => g.canvasRect = canvas);
 	}
