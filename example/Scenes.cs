@@ -148,7 +148,7 @@ public static class Scenes
 		}
 		else if (index <= 100)
 		{
-			Level();
+			Level(index);
 		}
 		else if (index == 101)
 		{
@@ -225,7 +225,7 @@ public static class Scenes
 
 	static readonly Color[] ThemeColours = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0.5f, 1 - i / 10f)).ToArray();
 
-	static void Level()
+	static void Level(int index)
 	{
 		EventSystemObject();
 		AudioSource click = Sound("button");
@@ -261,12 +261,20 @@ public static class Scenes
 		Add<controlAnim>(gc, c => c.uiAnimators = new[] { resultPanel });
 		Add<skipScene>(gc, s => s.retrySprite = Spr("retry"));
 		Add<decideCamRotation>(gc, d => d.camRotation = decideCamRotation.decision.applyRotation);
+		// Level 10 jumps at wp3 over a gap in the path and ends at wp4; the others end at wp3.
+		bool jump = index == 10;
+		float endX = jump ? 10 : 6;
 		GameObject[] wayPoints =
 		{
 			WayPoint("wp1", new Vector3(0, 0.25f, -5.86f), waypointScript.directions.initialWaypoint),
 			WayPoint("wp2", new Vector3(0, 0.25f, 4.14f), waypointScript.directions.Right),
-			WayPoint("wp3", new Vector3(6, 0.25f, 4.14f), waypointScript.directions.Right),
+			WayPoint("wp3", new Vector3(6, 0.25f, 4.14f), jump ? waypointScript.directions.Jump : waypointScript.directions.Right),
 		};
+		if (jump)
+		{
+			wayPoints = wayPoints.Append(WayPoint("wp4", new Vector3(endX, 0.25f, 4.14f), waypointScript.directions.Right)).ToArray();
+			Path("path4", new Vector3(8.5f, 0.25f, 4.14f), new Vector3(2, 0.5f, 1));
+		}
 		GameObject gem = Obj("gem");
 		Add<SphereCollider>(gem, c => { c.isTrigger = true; c.radius = 0.25f; });
 		Add<pickCollectable>(gem, p => { p.pickScore = score; p.pEmitter = Add<ParticleSystem>(Obj("gemParticles")); });
@@ -299,9 +307,9 @@ public static class Scenes
 
 		Path("path1", new Vector3(0, 0.25f, -0.86f), new Vector3(1, 0.5f, 9));
 		Path("path2", new Vector3(3, 0.25f, 4.14f), new Vector3(5, 0.5f, 1));
-		Path("path3", new Vector3(7.75f, 0.25f, 4.14f), new Vector3(2.5f, 0.5f, 1));
+		Path("path3", new Vector3(endX + 1.75f, 0.25f, 4.14f), new Vector3(2.5f, 0.5f, 1));
 		GameObject end = Obj("end");
-		end.transform.position = new Vector3(6, 0.77f, 4.14f);
+		end.transform.position = new Vector3(endX, 0.77f, 4.14f);
 		Add<BoxCollider>(end, b => b.isTrigger = true);
 		Add<gameWon>(end);
 		GameObject fall = Obj("fallVolume");

@@ -34,6 +34,25 @@ public class PlayLevelTests
 	}
 
 	[Fact]
+	public void ATapAtTheJumpWaypointClearsTheGapWhichHasNoGemsAndWithoutItTheBallFalls()
+	{
+		using Play p = new Play();
+		p.Run("load 10", "wait 0.1");
+		pickCollectable[] gems = UnityEngine.Object.FindObjectsOfType(typeof(pickCollectable)).Cast<pickCollectable>().ToArray();
+		Assert.Equal(14, gems.Length);
+		Assert.All(gems, g => Assert.True(g.transform.position.x < 6));
+		p.Run("wait 2.4", "tap", "wait 1.15", "tap", "wait 0.3");
+		Transform player = p.Get<Transform>("Player");
+		Assert.True(player.position.y > 0.9f);
+		p.Run("wait 1");
+		Assert.Equal(0.77f, player.position.y);
+		Assert.True(p.Get<gameOver>("GameController").isGameWon);
+		p.Run("load 10", "wait 2.5", "tap", "wait 2");
+		Assert.False(p.Get<gameOver>("GameController").isGameWon);
+		Assert.True(p.Get<Transform>("Player").position.y < 0);
+	}
+
+	[Fact]
 	public void SpeedRisesWithTheLevel()
 	{
 		using Play p = new Play();
