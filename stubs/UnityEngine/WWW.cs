@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's WWW and so for the network and the promotion server: it answers
-// http://HOST/PATH from the file HOST/PATH under the folder that the host program sets in Root.
+// http://HOST/PATH from the file HOST/PATH under the folder that the host program sets in Root, and
+// fails while the device is offline.
 using System;
 using System.IO;
 using System.Text;
@@ -15,7 +16,11 @@ namespace UnityEngine
 		{
 			int scheme = url.IndexOf("://", StringComparison.Ordinal);
 			string path = Path.Combine(Root, scheme >= 0 ? url.Substring(scheme + 3) : url);
-			if (File.Exists(path))
+			if (!AndroidDevice.Online)
+			{
+				error = "Cannot resolve destination host";
+			}
+			else if (File.Exists(path))
 			{
 				bytes = File.ReadAllBytes(path);
 				text = Encoding.UTF8.GetString(bytes);

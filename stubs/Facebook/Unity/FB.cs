@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK's sign-in and Graph API. FB answers from an in-memory graph (the
 // player, friends and their scores) that the host program sets in FacebookGraph. Login grants the
-// asked permissions unless a test makes the user cancel. Results implement the project's own result
-// interfaces (src/Facebook/Unity/FacebookBase.cs).
+// asked permissions unless a test makes the user cancel. While the device is offline, login, Graph and
+// app requests answer with a network error. Results implement the project's own result interfaces
+// (src/Facebook/Unity/FacebookBase.cs).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -67,6 +68,8 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
+		const string NoNetwork = "Network error: no connection";
+
 		public static bool IsInitialized { get; internal set; }
 
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -87,8 +90,8 @@ namespace Facebook.Unity
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			Host.Print("[facebook] login asks " + string.Join(",", permissions) + (FacebookGraph.CancelLogin ? ": cancelled" : ""));
-			Result result = new Result { Cancelled = FacebookGraph.CancelLogin };
-			if (!result.Cancelled)
+			Result result = AndroidDevice.Online ? new Result { Cancelled = FacebookGraph.CancelLogin } : new Result { Error = NoNetwork };
+			if (!result.Cancelled && result.Error == null)
 			{
 				IEnumerable<string> granted = AccessToken.CurrentAccessToken?.Permissions ?? new string[0];
 				AccessToken.CurrentAccessToken = new AccessToken { Permissions = granted.Union(permissions).ToList() };
@@ -109,7 +112,11 @@ namespace Facebook.Unity
 			Host.Print("[facebook] " + method + " " + query + (formData != null ? " " + string.Join(",", formData.Select(p => p.Key + "=" + p.Value)) : ""));
 			Result result = new Result();
 			FacebookPlayer self = FacebookGraph.Players.FirstOrDefault(p => p.Id == FacebookGraph.SelfId);
-			if (!IsLoggedIn)
+			if (!AndroidDevice.Online)
+			{
+				result.Error = NoNetwork;
+			}
+			else if (!IsLoggedIn)
 			{
 				result.Error = "An active access token must be used to query information about the current user.";
 			}
@@ -149,7 +156,8 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			Host.Print("[facebook] app request \"" + title + "\": " + message);
-			Result result = new Result { Cancelled = FacebookGraph.CancelLogin, RequestID = "request", To = FacebookGraph.Players.Where(p => p.Id != FacebookGraph.SelfId).Select(p => p.Id).ToList() };
+			Result result = !AndroidDevice.Online ? new Result { Error = NoNetwork }
+				: new Result { Cancelled = FacebookGraph.CancelLogin, RequestID = "request", To = FacebookGraph.Players.Where(p => p.Id != FacebookGraph.SelfId).Select(p => p.Id).ToList() };
 			callback?.Invoke(result);
 		}
 	}
