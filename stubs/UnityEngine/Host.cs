@@ -32,6 +32,7 @@ namespace UnityEngine
 			public float until;
 			public int steppedFrame;
 			public Coroutine handle;
+			public string name;
 		}
 
 		sealed class Posted
@@ -88,6 +89,7 @@ namespace UnityEngine
 			Purchasing.UnityPurchasing.Reset();
 			Advertisements.Advertisement.NextResult = Advertisements.ShowResult.Finished;
 			GoogleMobileAds.Common.AdService.FailLoads = false;
+			WWW.Latency.Clear();
 			Random.state = new System.Random(1);
 			pendingScene = null;
 			fixedTime = 0;
@@ -298,9 +300,13 @@ namespace UnityEngine
 		internal static void Invoke(MonoBehaviour target, string method, float time) =>
 			invokes.Add(new Invocation { target = target, method = method, due = Time.time + time });
 
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
+		/// <summary>Starts the owner's coroutine method of that name, with one argument.</summary>
+		internal static Coroutine StartRoutine(MonoBehaviour owner, string method, object arg) =>
+			StartRoutine(owner, (IEnumerator)Method(owner.GetType(), method, 1).Invoke(owner, new[] { arg }), method);
+
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body, string name = null)
 		{
-			Routine r = new Routine { owner = owner, body = body, handle = new Coroutine() };
+			Routine r = new Routine { owner = owner, body = body, handle = new Coroutine(), name = name };
 			routines.Add(r);
 			Step(r);
 			return r.handle;

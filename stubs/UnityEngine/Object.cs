@@ -167,11 +167,13 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine);
 
+		public Coroutine StartCoroutine(string methodName, object value) => Host.StartRoutine(this, methodName, value);
+
 		public void StopCoroutine(Coroutine routine) => Host.routines.RemoveAll(r => r.handle == routine);
 
-		// Only coroutines started by name can be stopped by name, and none of the scripts start one that
-		// way, so this stops nothing, as in the engine.
-		public void StopCoroutine(string methodName) { }
+		/// <summary>Stops the coroutines started by that name; as in the engine, not those started from an
+		/// enumerator.</summary>
+		public void StopCoroutine(string methodName) => Host.routines.RemoveAll(r => r.owner == this && r.name == methodName);
 	}
 
 	public class Transform : Component, IEnumerable

@@ -189,8 +189,10 @@ namespace UnityEngine
 	/// <summary>Not rendered: takes its texture's name, so that a look can tell sprites apart.</summary>
 	public sealed class Sprite : Object
 	{
+		public Texture2D texture { get; private set; }
+
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { name = texture?.name ?? "" };
+			new Sprite { name = texture?.name ?? "", texture = texture };
 	}
 
 	public sealed class Material : Object

@@ -26,7 +26,8 @@ namespace Facebook.Unity
 	{
 		public string Id;
 		public string Name;
-		public int Score;
+		/// <summary>Null for a player who has never posted a score, and so is not in the scores list.</summary>
+		public int? Score;
 	}
 
 	/// <summary>The in-memory graph: the player, friends and scores. Tests may make the SDK fail to
@@ -126,7 +127,7 @@ namespace Facebook.Unity
 			}
 			else if (query == FacebookSettings.AppId + "/scores" && method == HttpMethod.GET)
 			{
-				var data = FacebookGraph.Players.OrderByDescending(p => p.Score)
+				var data = FacebookGraph.Players.Where(p => p.Score != null).OrderByDescending(p => p.Score)
 					.Select(p => new Dictionary<string, object> { ["user"] = new Dictionary<string, object> { ["name"] = p.Name, ["id"] = p.Id }, ["score"] = p.Score });
 				result.RawResult = JsonSerializer.Serialize(new Dictionary<string, object> { ["data"] = data });
 			}
