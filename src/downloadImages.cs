@@ -33,6 +33,7 @@ public class downloadImages : MonoBehaviour {
 	}
 
 	public void rearrangeData(){
+		updatedData = false;
 		//<--------get current data----->
 		FB.API (FacebookSettings.AppId + "/scores", HttpMethod.GET, sortLists);
 	}
@@ -65,7 +66,8 @@ public class downloadImages : MonoBehaviour {
 	}
 	/// <summary>
 	/// Reorders the stored lists into the order of a new scores response. If the response has more
-	/// players than are stored, everything is fetched again instead.
+	/// players than are stored, a player who is not stored, or the pictures are not all stored,
+	/// everything is fetched again instead.
 	/// </summary>
 	private void sortLists(IGraphResult res){
 		if (string.IsNullOrEmpty (res.Error) && !res.Cancelled) {
@@ -74,7 +76,7 @@ public class downloadImages : MonoBehaviour {
 
 			var v = dict ["data"] as List<object>;
 
-			if (v.Count > userId.Count) {
+			if (v.Count > userId.Count || userImages.Count != userId.Count || v.Exists (obj => !userId.Contains (((obj as Dictionary<string, object>) ["user"] as Dictionary<string, object>) ["id"].ToString ()))) {
 				//<----- call facebook api and save again ------>
 				getScores();
 			} else {
@@ -96,7 +98,7 @@ public class downloadImages : MonoBehaviour {
 
 							int userIndex = 0;
 
-							// Players missing from the stored list give an index of -1 here.
+							// Every player here is in the stored list, as checked above.
 							userIndex = userId.IndexOf (u ["id"].ToString ());
 
 							//do all operations only at the end of match
@@ -123,11 +125,12 @@ public class downloadImages : MonoBehaviour {
 				userImages.AddRange (t);
 				userName.AddRange (unBuffer);
 
-				// Set for other scripts to poll; nothing here clears it.
+				// Set for other scripts to poll; rearrangeData clears it.
 				updatedData = true;
 			}
 		} else {
 			showDialog ("Re-Sorting of data Failed");
+			updatedData = true;
 		}
 	}
 	private void clearLists(){
@@ -180,22 +183,25 @@ public class downloadImages : MonoBehaviour {
 			// written into whichever side is lower.
 			int.TryParse (hXML.fetchData ("totalLevelsUnlocked"), out lastLevel);
 
-			if (lastLevel < score [userId.IndexOf (selfId)]) {
+			// A player who has never posted a score is not in the list, and has no score to compare.
+			if (userId.Contains (selfId) && lastLevel < score [userId.IndexOf (selfId)]) {
 				hXML.writeData ("totalLevelsUnlocked", score [userId.IndexOf (selfId)].ToString ());
 			}
 
 			//to remove displocation issues for equal score case
-			if (lastLevel > score [userId.IndexOf (selfId)]) {
+			if (userId.Contains (selfId) && lastLevel > score [userId.IndexOf (selfId)]) {
 				score [userId.IndexOf (selfId)] = lastLevel;
 			}
 
 			getImages ();
+		} else {
+			showDialog ("Failed to fetch game data from Facebook");
 		}
 	}
 
 	/// <summary>
 	/// Downloads one 60x60 picture at a time; each success asks for the next, so the pictures
-	/// arrive in userId order.
+	/// arrive in userId order. The last one flags the data as updated.
 	/// </summary>
 	private void getImages(){
 		if (indexCount != userId.Count) {
@@ -203,6 +209,8 @@ public class downloadImages : MonoBehaviour {
 			indexCount++;
 
 			FB.API (s + "/picture?type=square&height=60&width=60", HttpMethod.GET, setImages);
+		} else {
+			updatedData = true;
 		}
 	}
 	private void setImages(IGraphResult res){

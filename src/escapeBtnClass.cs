@@ -78,8 +78,9 @@ public class escapeBtnClass : MonoBehaviour {
 	}
 	
 	public void rateNow(){
-		// isRated is written as "yes" before the store opens, so the prompt never comes back.
-		hXML.writeData("isRated","yes");
+		// isRated is set and written as "yes" before the store opens, so the prompt never comes back.
+		isRated = "yes";
+		hXML.writeData("isRated",isRated);
 		Application.OpenURL("http://play.google.com/store/apps/details?id="+ Application.bundleIdentifier);
 	}
 	

@@ -88,8 +88,8 @@ public class fbClass : MonoBehaviour
 					if(SceneManager.GetActiveScene().buildIndex != hXML.totalLevels + 1)
 					{
 						// Images are only usable once every user's picture has arrived; the counts
-						// match only then.
-						if(dI.userImages.Count == dI.userId.Count)
+						// match only then. A player who has never posted a score has no picture here.
+						if(dI.userImages.Count == dI.userId.Count && dI.userId.Contains(dI.selfId))
 						{
 							int temp = dI.userId.IndexOf(dI.selfId);
 							GameObject.Find("lastPosImage").GetComponent<Image>().sprite = Sprite.Create(dI.userImages[temp],new Rect(0.0f, 0.0f,60.0f,60.0f),new Vector2(0.5f,0.5f));
@@ -139,9 +139,9 @@ public class fbClass : MonoBehaviour
 				Invoke("showRaceBar",0.9f);
 				if(gO.isGameWon)
 				{
-					// Posts only when the level just beaten is beyond the stored score; the posted
-					// value is buildIndex + 1, e.g. winning scene 5 posts 6.
-					if(dI.score[dI.userId.IndexOf(dI.selfId)] < SceneManager.GetActiveScene().buildIndex)
+					// Posts when the player has no score yet or the posted value, buildIndex + 1,
+					// is beyond the stored score, e.g. winning scene 5 posts 6 over a score of 5.
+					if(!dI.userId.Contains(dI.selfId) || dI.score[dI.userId.IndexOf(dI.selfId)] <= SceneManager.GetActiveScene().buildIndex)
 					{
 						Dictionary<string,string> piad = new Dictionary<string, string>();
 						piad.Add("score",(SceneManager.GetActiveScene().buildIndex + 1).ToString());

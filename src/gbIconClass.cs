@@ -80,7 +80,7 @@ public class gbIconClass : MonoBehaviour, IPointerClickHandler {
 						gbIndex++;
 						fetchGBIcon = true;
 					} else if (!File.Exists (imagePath)) {
-						StartCoroutine (fetchGBImage (gbIndex));
+						StartCoroutine ("fetchGBImage", gbIndex);
 						if (!IsInvoking ("suspendGBImageDownload")) {
 							Invoke ("suspendGBImageDownload", 3.0f);
 						}
@@ -93,7 +93,7 @@ public class gbIconClass : MonoBehaviour, IPointerClickHandler {
 						if (gbIndex == rMGS.gameIconIndex) {
 							setAlpha.a = 1.0f;
 							selfImage.color = setAlpha;
-							selfImage.sprite = Sprite.Create (gbIcons [gbIndex], new Rect (0.0f, 0.0f, 127, 127), new Vector2 (0.5f, 0.5f));
+							selfImage.sprite = Sprite.Create (imageTexture, new Rect (0.0f, 0.0f, 127, 127), new Vector2 (0.5f, 0.5f));
 							fadeOut ();
 						}
 						gbIndex++;

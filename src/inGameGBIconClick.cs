@@ -55,6 +55,8 @@ public class inGameGBIconClick : MonoBehaviour, IPointerClickHandler, IPointerDo
 		bytes = File.ReadAllBytes(imageDirectory + "/i_" + rMGS.gbIconData[iconIndex][0] + "_" + rMGS.gbIconData[iconIndex][3].Trim(new char[]{'"'}) + ".png");
 		Texture2D tex = new Texture2D(128,128,TextureFormat.RGBA32,false);
 		tex.LoadImage(bytes);
+		Destroy(selfImage.sprite.texture);
+		Destroy(selfImage.sprite);
 		selfImage.sprite = Sprite.Create(tex, new Rect(0, 0, 127, 127), new Vector2(0.5f, 0.5f));
 
 		// Saving the index in the singleton lets the next scene's icon start where this one left

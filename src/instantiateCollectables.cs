@@ -88,8 +88,8 @@ public class instantiateCollectables : MonoBehaviour {
                     //add to list manually
                     posCollection.Add (tempVecPos);
                     totalNumberAddedToCollection++;
-                    //to calc next difference
-                    tempF = (tempVecPos - wayPoints [i].transform.position).sqrMagnitude;
+                    //to calc next difference, measured at the gems' height
+                    tempF = (tempVecPos - new Vector3 (wayPoints [i].transform.position.x, 0.7f, wayPoints [i].transform.position.z)).sqrMagnitude;
                 }
             }
         }

@@ -31,8 +31,8 @@ public class lastPosScript : MonoBehaviour {
 		if(posXZ[0].Equals("0.0") && posXZ[1].Equals("0.0")){
 			imageRenderer.color = frameRenderer.color = setAplha;
 		}else{
-			float.TryParse(posXZ[0],out selfPos.x);
-			float.TryParse(posXZ[1],out selfPos.z);
+			float.TryParse(posXZ[0],System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out selfPos.x);
+			float.TryParse(posXZ[1],System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out selfPos.z);
 			transform.position = selfPos;
 		}
 	}

@@ -245,7 +245,7 @@ public class moreGamesClass : MonoBehaviour {
                     if (!File.Exists(directoryForImages + "/i_" + fileDataList[iterationIndex][0] + "_" + fileDataList[iterationIndex][3].Trim(new char[] { '"' }) + ".png"))
                     {                        
                         //Go Fetch the image
-                        StartCoroutine(fetchImages(iterationIndex));
+                        StartCoroutine("fetchImages", iterationIndex);
                         //If Max wait time to receive an image has expired
                         if (!IsInvoking("suspendImageDownload"))
                         {
@@ -307,7 +307,7 @@ public class moreGamesClass : MonoBehaviour {
                     if (!File.Exists(directoryForImages + "/f_" + rMGS.bigGameData[rMGS.bigGameIndex][0] + "_" + bO + "_" + rMGS.bigGameData[rMGS.bigGameIndex][3].Trim(new char[] { '"' }) + ".jpg"))
                     {
                         //Go fetch the image
-                        StartCoroutine(fetchBigGameImage(rMGS.bigGameIndex));
+                        StartCoroutine("fetchBigGameImage", rMGS.bigGameIndex);
                         if (!IsInvoking("suspendBigImageDownload"))
                         {
                             Invoke("suspendBigImageDownload", 5f);
@@ -398,6 +398,7 @@ public class moreGamesClass : MonoBehaviour {
             iterationIndex = imagesDownloaded = 0;
             canFetchImage = true;
         }
+        textFileLink.Dispose();
     }
 
     IEnumerator fetchImages(int index)
@@ -446,6 +447,7 @@ public class moreGamesClass : MonoBehaviour {
             }
             suspendImageDownload();
         }
+        linkToImage.Dispose();
     }
 
     //Call when Image(s) are taking more time than expected
@@ -695,6 +697,7 @@ public class moreGamesClass : MonoBehaviour {
             }
             suspendBigImageDownload();
         }
+        linkToImage.Dispose();
     }
 
     //Cached images are stored directly inside the images folder

@@ -130,7 +130,7 @@ public class pathScript : MonoBehaviour
 		} else if (!jumping) {
 			// save the last position only while gems are left to collect
 			if (gO.gemsLeftForCurrentLevel != 0) {
-				gO.posToWrite = camPivotTransform.position.x.ToString () + "," + camPivotTransform.position.z.ToString ();
+				gO.posToWrite = camPivotTransform.position.x.ToString (System.Globalization.CultureInfo.InvariantCulture) + "," + camPivotTransform.position.z.ToString (System.Globalization.CultureInfo.InvariantCulture);
 
 				if (gO.writePlayerPos && !doneWithLastPos) {
 					doneWithLastPos = true;

@@ -50,6 +50,8 @@ public class pickCollectable : MonoBehaviour {
             int v1, v2;
             int.TryParse(perLevelData[3], out v1); int.TryParse(perLevelData[2], out v2);
             collected = v1 - v2; pickScore.text = collected.ToString();
+        } else {
+            collected = 0;
         }
     }
 

@@ -40,6 +40,23 @@ public class FacebookTests
 		Assert.Equal("33.42 3 6 blueBorder", Marker(Markers(p).Single(m => m.GetChild(0).GetComponent<Image>().sprite?.name == "blueBorder")));
 		p.Run("load 3", "wait 2.5", "tap", "wait 3");
 		Assert.Single(p.Lines(), l => l.Contains("POST"));
+		FacebookGraph.Players[2].Id = "1004";
+		p.Run("load 6", "wait 2.5", "tap", "wait 3");
+		Assert.Contains("[facebook] POST me/scores score=7", p.Out);
+		Assert.DoesNotContain("[exception]", p.Out);
+		Assert.Contains(Markers(p), m => m.GetComponent<Image>().sprite.name == "picture of 1004");
+	}
+
+	[Fact]
+	public void APlayerWithoutAScoreRacesTheFriendsAndPostsTheFirstWin()
+	{
+		using Play p = new Play(() => FacebookGraph.Players[0].Score = null);
+		p.Run("load 1", "click fbButton", "wait 0.6");
+		Assert.Equal(2, p.Out.Split('\n').Count(l => l.Contains("/picture?")));
+		p.Run("load 1", "wait 2.5", "tap", "wait 3");
+		Assert.DoesNotContain("[exception]", p.Out);
+		Assert.Contains("[facebook] POST me/scores score=2", p.Out);
+		Assert.Equal("11.14 3 2 blueBorder", Marker(Markers(p).Single(m => m.GetChild(0).GetComponent<Image>().sprite?.name == "blueBorder")));
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -73,6 +75,14 @@ public class PlayLevelTests
 		Assert.True(p.Get<AudioSource>("collectable").isPlaying);
 		p.Run("wait 1");
 		Assert.Equal("14", p.Save("gems"));
+		// A long level of 100 gems, its later waypoints higher than the gems, counts its own gems from zero.
+		p.Run("load 2");
+		GameObject.Find("wp2").transform.position += new Vector3(0, 2, 86);
+		GameObject.Find("wp3").transform.position += new Vector3(0, 2, 86);
+		Assert.True(Task.Run(() => p.Run("wait 1")).Wait(10000));
+		int left = p.Get<gameOver>("GameController").gemsLeftForCurrentLevel;
+		Assert.True(left < 100);
+		Assert.Equal((100 - left).ToString(), p.Get<UnityEngine.UI.Text>("scoreText").text);
 	}
 
 	[Fact]
@@ -107,6 +117,28 @@ public class FallTests
 		p.Run("load 1", "wait 0.1");
 		Assert.Equal(float.Parse(entry[1]), p.Get<Transform>("lastPosMarker").position.z, 3);
 		Assert.Equal(1f, p.Get<UnityEngine.UI.Image>("lastPosImage").color.a);
+	}
+
+	[Fact]
+	public void APositionSavedWhereCommasMarkDecimalsIsReadBack()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			using Play p = new Play();
+			p.Run("load 1", "wait 4", "click cancelLifeButton", "wait 0.1", "load 1", "wait 0.1");
+			string[] entry = p.Save("lastPos").Split(' ')[0].Split(',');
+			Assert.Equal(4, entry.Length);
+			Assert.Equal(float.Parse(entry[1], CultureInfo.InvariantCulture), p.Get<Transform>("lastPosMarker").position.z, 3);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

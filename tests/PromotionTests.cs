@@ -80,6 +80,21 @@ public class MoreGamesTests
 	}
 
 	[Fact]
+	public void ADownloadSlowerThanItsTimeoutIsDroppedForTheNext()
+	{
+		using Play p = new Play(() =>
+		{
+			WWW.Latency["http://www.promo-host.example/css/images/more/i_1_1.png"] = 4;
+			WWW.Latency["http://www.promo-host.example/css/images/full/f_1_p_1.jpg"] = 6;
+		});
+		p.Run("wait 8");
+		Assert.False(File.Exists(Path.Combine(AndroidDevice.StoragePath, "sybetia", "i_1_1.png")));
+		Assert.False(File.Exists(Path.Combine(AndroidDevice.StoragePath, "sybetia", "f_1_p_1.jpg")));
+		Assert.Equal(1, Lists.bigGameIndex);
+		Assert.True(p.Get<Transform>("bannerPanel").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void OfflineOrWithAdsRemovedTheHomeButtonsMoveDownAndNothingIsFetched()
 	{
 		using Play p = new Play(() => AndroidDevice.Online = false);
@@ -126,5 +141,9 @@ public class PromotionIconTests
 		p.Run("click inGameGBIcon");
 		Assert.Contains("[url] http://play.google.com/store/apps/details?id=com.example.orbitrun", p.Lines());
 		Assert.Equal(2, lists.gameIconIndex);
+		File.Delete(Path.Combine(AndroidDevice.StoragePath, "sybetia", "i_2_1.png"));
+		p.Run("online off", "load 102", "wait 0.5");
+		Assert.DoesNotContain("[exception]", p.Out);
+		Assert.NotNull(p.Get<Image>("gbIcon").sprite);
 	}
 }
