@@ -1,6 +1,6 @@
 using System.Globalization;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -79,7 +79,9 @@ public class PlayLevelTests
 		p.Run("load 2");
 		GameObject.Find("wp2").transform.position += new Vector3(0, 2, 86);
 		GameObject.Find("wp3").transform.position += new Vector3(0, 2, 86);
-		Assert.True(Task.Run(() => p.Run("wait 1")).Wait(10000));
+		Thread frames = new Thread(() => p.Run("wait 1")) { IsBackground = true };
+		frames.Start();
+		Assert.True(frames.Join(10000));
 		int left = p.Get<gameOver>("GameController").gemsLeftForCurrentLevel;
 		Assert.True(left < 100);
 		Assert.Equal((100 - left).ToString(), p.Get<UnityEngine.UI.Text>("scoreText").text);
